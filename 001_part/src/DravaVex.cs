@@ -600,7 +600,7 @@ public class dravaVex
 		
 		WWW c = new WWW ("https://api.gamerewards.example/api/rest/vgood/convert/" + vGoodID +"/"+ userID);
 		yield return c;
-		processOutput (c.text);
+		readOutput (c.text);
 		
 		
 		
@@ -652,7 +652,7 @@ public class dravaVex
 									player.guid = readToken (JSON1, JSON1.IndexOf (tokenX + "guid") + 8);
 													if (JSON1.IndexOf ("language") != -1) {
 															player.language.id = int.Parse (readfloatToken (JSON1, findToken (JSON1, "id") + 2) + "");
-															player.language.name = readToken (JSON1, JSON1.IndexOf ("name") + 8);
+															player.language.name = readToken (JSON1, JSON1.IndexOf ("name") + 7);
 													}
 									if (JSON1.IndexOf ("rank") != -1) {
 															player.rank = readfloatToken (JSON1, JSON1.IndexOf ("rank") + 6);
@@ -704,7 +704,7 @@ public class dravaVex
 				appAchivement[x].app.developerName =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"developerName")+17) ;
 				appAchivement[x].app.imageSmallUrl =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"imageSmallUrl")+17) ;
 				appAchivement[x].app.imageUrl =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"imageURL")+12) ;
-				appAchivement[x].bedollars =  readfloatToken(Xtoken1, Xtoken1.IndexOf(tokenX+"bedollars")+13) ;
+				appAchivement[x].bedollars =  readfloatToken(Xtoken1, Xtoken1.IndexOf(tokenX+"bedollars")+12) ;
 				appAchivement[x].id =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"id")+6) ;
 				appAchivement[x].isSecret =  readBoolToken(Xtoken1, Xtoken1.IndexOf(tokenX+"isSecret")+11) ;
 
@@ -1132,7 +1132,7 @@ public class dravaVex
 
 
 			if (JSON1.IndexOf(tokenX + "level" + tokenX) != -1) {
-								JSON1 = JSON1.Substring (JSON1.IndexOf (tokenX + "name") + tokenX) + 1;
+								JSON1 = JSON1.Substring (JSON1.IndexOf ("name") + 1);
 
 								if (JSON1.IndexOf(tokenX + "name" + tokenX) != -1) {userMail.name = readToken (JSON1, JSON1.IndexOf (tokenX + "name" + tokenX) + 8);}
 								if (JSON1.IndexOf(tokenX + "nickname" + tokenX) != -1) {userMail.nickname = readToken (JSON1, JSON1.IndexOf (tokenX + "nickname" + tokenX) + 12);}
@@ -1147,7 +1147,7 @@ public class dravaVex
 								if (JSON1.IndexOf(tokenX + "messages" + tokenX) != -1) {userMail.messages =  int.Parse(""+readfloatToken (JSON1, JSON1.IndexOf (tokenX + "messages" + tokenX),11));}
 								if (JSON1.IndexOf(tokenX + "unreadMessages" + tokenX) != -1) {userMail.unreadMessages =  int.Parse(""+readfloatToken (JSON1, JSON1.IndexOf (tokenX + "unreadMessages" + tokenX),17));}
 								if (JSON1.IndexOf(tokenX + "pendingFriendRequest" + tokenX) != -1) {userMail.pendingFriendRequest =  int.Parse(""+readfloatToken (JSON1, JSON1.IndexOf (tokenX + "pendingFriendRequest" + tokenX),23));}
-								if (JSON1.IndexOf(tokenX + "isverified" + tokenX) != -1) {userMail.isVerified = readBoolToken(JSON1, JSON1.IndexOf( tokenX + "isverified")+12);}
+								if (JSON1.IndexOf(tokenX + "isverified" + tokenX) != -1) {userMail.isVerified = readBoolToken(JSON1, JSON1.IndexOf( tokenX + "isverified")+13);}
 						}
 						else
 						{

@@ -39,8 +39,7 @@ public class IAPManagerScript : MonoBehaviour
 		
 		//add the Android listeners
 		IABAndroidManager.billingSupportedEvent += OnStoreActive;
-		// The success handler is empty, so bones are credited only when OnIAPPurchase(true, ...)
-		// is called from elsewhere.
+		// The success handler credits the bought product's bones through OnIAPPurchase(true, ...).
 		IABAndroidManager.purchaseSucceededEvent += OnPurchaseAndroidSuccess;
 		IABAndroidManager.purchaseCancelledEvent += OnPurchaseFailed;
 		// Cancel and failure share one handler; both clear the product and return to the bone
@@ -65,6 +64,8 @@ public class IAPManagerScript : MonoBehaviour
 	
 	void OnPurchaseAndroidSuccess(string productID)
 	{
+		//credit the purchase
+		OnIAPPurchase(true, productID);
 	}
 	
 	//-----------------------------------------------------------------------------------------------------------------------

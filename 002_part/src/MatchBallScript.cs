@@ -275,7 +275,6 @@ public class MatchBallScript : MonoBehaviour
 		{
 			EncryptedPlayerPrefs.SetInt("DogPile_Pref_RoundDogsMatched", EncryptedPlayerPrefs.GetInt("DogPile_Pref_RoundDogsMatched", 0) + scoreCount);
 			addScore = m_MatchScore * scoreCount;
-			Messenger<int>.Broadcast("score", addScore);
 			Messenger.Broadcast("matchsound");
 			if(m_MatchEffect)
 			{
