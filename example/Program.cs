@@ -174,7 +174,6 @@ static class Program
 
 	static void RunRewards()
 	{
-		Application.platform = RuntimePlatform.WindowsEditor;
 		dravaVex.setAppKey("example-app-key");
 		Run("loginPlayer()", dravaVex.loginPlayer(), () => "guid " + dravaVex.player.guid + ", language " + dravaVex.player.language.name
 			+ ", rank " + dravaVex.player.rank + ", has mission " + dravaVex.player.hasMision + ", saved profile " + dravaVex.getDefaultProfile());

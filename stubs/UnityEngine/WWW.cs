@@ -17,7 +17,6 @@ namespace UnityEngine
 
 		public string url { get; }
 		public string text { get; } = string.Empty;
-		public string error { get; }
 
 		public WWW(string url) : this(url, null, null) { }
 
@@ -40,12 +39,10 @@ namespace UnityEngine
 			{
 				using HttpResponseMessage response = s_Client.Send(request);
 				text = new StreamReader(response.Content.ReadAsStream()).ReadToEnd();
-				if(!response.IsSuccessStatusCode)
-					error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch(HttpRequestException e)
 			{
-				error = e.Message;
+				Console.WriteLine("WWW: " + url + ": " + e.Message);
 			}
 		}
 
