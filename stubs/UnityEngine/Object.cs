@@ -22,9 +22,12 @@ namespace UnityEngine
 		public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
 		public override int GetHashCode() { return base.GetHashCode(); }
 
+		// a component stands for its object
+		static GameObject OwnerOf(Object o) { return o is Component c ? c.gameObject : (GameObject)o; }
+
 		public static Object Instantiate(Object original)
 		{
-			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
+			GameObject source = OwnerOf(original);
 			GameObject clone = Host.Clone(source, null);
 			Host.Place(clone);
 			if(original is Component)
@@ -35,7 +38,7 @@ namespace UnityEngine
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			Object clone = Instantiate(original);
-			(clone is Component c ? c.transform : ((GameObject)clone).transform).position = position;
+			OwnerOf(clone).transform.position = position;
 			return clone;
 		}
 
@@ -43,16 +46,13 @@ namespace UnityEngine
 		{
 			if(t > 0.0f)
 				Host.s_Destroys.Add((obj, Time.time + t));
-			else if(obj is GameObject go)
-				Host.DestroyAll(new[] { go });
-			else if(obj is Component c && obj)
-				Host.DestroyComponent(c);
+			else
+				Host.DestroyAll(new[] { (GameObject)obj });
 		}
 
 		public static void DontDestroyOnLoad(Object target)
 		{
-			GameObject go = target is Component c ? c.gameObject : (GameObject)target;
-			go.m_Kept = true;
+			OwnerOf(target).m_Kept = true;
 		}
 
 		public static Object FindObjectOfType(Type type)
@@ -130,7 +130,7 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		internal GameObject m_GameObject;
-		internal override bool IsGone { get { return m_Destroyed || m_GameObject.m_Destroyed; } }
+		internal override bool IsGone { get { return m_GameObject.m_Destroyed; } }
 
 		public GameObject gameObject { get { return m_GameObject; } }
 		public Transform transform { get { return m_GameObject.transform; } }
