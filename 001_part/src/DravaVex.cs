@@ -802,7 +802,7 @@ public class dravaVex
 
 				vGoods [x] = new VGood ();
 				vGoods [x] = parseVGood (tXemp.Substring (tXemp.IndexOf (tokenX + "bedollars" + tokenX)));
-				tXemp = tXemp.Substring (tXemp.IndexOf ("bedollars" + tokenX));
+				tXemp = tXemp.Substring (tXemp.IndexOf ("bedollars" + tokenX) + 1);
 			}
 
 

@@ -215,13 +215,14 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 	public void EveryVirtualGoodsCallFillsTheGoods()
 	{
 		Answer("vgood", "[{\"bedollars\":5,\"description\":\"A bone hat\",\"descriptionSmall\":\"Hat\",\"enddate\":\"2027-01-31\",\"getRealURL\":\"r1\",\"id\":\"v-1\",\"imageSmallUrl\":\"s1\",\"imageUrl\":\"i1\",\"name\":\"Bone Hat\",\"showURL\":\"w1\",\"startdate\":\"2026-12-01\"},"
-			+ "{\"bedollars\":15,\"description\":\"A gold collar\",\"descriptionSmall\":\"Collar\",\"enddate\":\"2027-02-28\",\"getRealURL\":\"r2\",\"id\":\"v-2\",\"imageSmallUrl\":\"s2\",\"imageUrl\":\"i2\",\"name\":\"Gold Collar\",\"showURL\":\"w2\",\"startdate\":\"2026-12-02\"}]");
+			+ "{\"bedollars\":15,\"description\":\"A gold collar\",\"descriptionSmall\":\"Collar\",\"enddate\":\"2027-02-28\",\"getRealURL\":\"r2\",\"id\":\"v-2\",\"imageSmallUrl\":\"s2\",\"imageUrl\":\"i2\",\"name\":\"Gold Collar\",\"showURL\":\"w2\",\"startdate\":\"2026-12-02\"},"
+			+ "{\"bedollars\":25,\"description\":\"A ruby ball\",\"descriptionSmall\":\"Ball\",\"enddate\":\"2027-03-31\",\"getRealURL\":\"r3\",\"id\":\"v-3\",\"imageSmallUrl\":\"s3\",\"imageUrl\":\"i3\",\"name\":\"Ruby Ball\",\"showURL\":\"w3\",\"startdate\":\"2026-12-03\"}]");
 		dravaVex.setDefaultProfile("g-1");
 		foreach(IEnumerator call in new[] { dravaVex.VGoods(false), dravaVex.VGoods(true), dravaVex.vGoodShowByUser(true, false), dravaVex.vGoodByUser(5), dravaVex.vGoodByGUID(), dravaVex.vGoodByGUID("g-2") })
 		{
 			dravaVex.vGoods = new dravaVex.VGood[0];
 			Run(call);
-			Assert.Equal(new[] { "v-1", "v-2" }, Array.ConvertAll(dravaVex.vGoods, v => v.id));
+			Assert.Equal(new[] { "v-1", "v-2", "v-3" }, Array.ConvertAll(dravaVex.vGoods, v => v.id));
 		}
 		Assert.Contains("vgood/byguid/g-2/", dravaVex.www1.url);
 		dravaVex.VGood collar = dravaVex.vGoods[1];
