@@ -300,8 +300,11 @@ public class dravaVex
 		
 					stream.isDone = false;
 					
-					www1 = new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-Drarolix-Header-password="+WWW.EscapeURL(password) +"&X-DRAROLIX-SDK-VERSION=1.0-unity");
+					WWWForm form = new WWWForm();
+					form.AddField("X-Drarolix-Header-password",password);
+					www1 = new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-DRAROLIX-SDK-VERSION=1.0-unity", form.data, form.headers);
 					yield return www1;
+					if (www1.text.IndexOf (tokenX + "id" + tokenX) == -1) {stream.error = "Failed To Connect at Server"; readOutput (www1.text); stream.isDone = true; yield break;}
 					string ID = readToken (www1.text, www1.text.IndexOf ("id") + 5);
 					userID = ID;
 					PlayerPrefs.SetString("PlayerID",ID);
@@ -442,7 +445,9 @@ public class dravaVex
 
 							stream.isDone = false;
 
-								www1 = new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-Drarolix-Header-password="+WWW.EscapeURL(password) +"&X-DRAROLIX-SDK-VERSION=1.0-unity");
+								WWWForm form = new WWWForm();
+								form.AddField("X-Drarolix-Header-password",password);
+								www1 = new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-DRAROLIX-SDK-VERSION=1.0-unity", form.data, form.headers);
 								yield return www1;
 			
 								jsonGetUserX(www1.text);
@@ -1111,7 +1116,7 @@ public class dravaVex
 							usersUIID[i].lastUpdate = readToken (JSON1, JSON1.IndexOf ("lastupdate") + 13);
 							usersUIID[i].gender = int.Parse(readfloatToken (JSON1, JSON1.IndexOf ("gender") + 8)+"");
 							usersUIID[i].level = int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf ("level") + 7));
-							usersUIID[i].bedollars = int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf ("bedollars") + 11));
+							usersUIID[i].bedollars = readfloatToken (JSON1, JSON1.IndexOf ("bedollars") + 11);
 							usersUIID[i].bescore = readfloatToken (JSON1, JSON1.IndexOf ("bescore") + 9);
 							usersUIID[i].messages =  int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf ("messages") + 10));
 							usersUIID[i].unreadMessages =  int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf ("unreadMessages") + 16));
@@ -1142,7 +1147,7 @@ public class dravaVex
 								if (JSON1.IndexOf(tokenX + "lastupdate" + tokenX) != -1) {userMail.lastUpdate = readToken (JSON1, JSON1.IndexOf (tokenX + "lastupdate" + tokenX) + 14);}
 								if (JSON1.IndexOf(tokenX + "gender" + tokenX) != -1) {userMail.gender = int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf (tokenX + "gender" + tokenX),9));}
 								if (JSON1.IndexOf(tokenX + "level" + tokenX) != -1) {userMail.level = int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf (tokenX + "level" + tokenX),8));}
-								if (JSON1.IndexOf(tokenX + "bedollars" + tokenX) != -1) {userMail.bedollars = int.Parse("" + readfloatToken (JSON1, JSON1.IndexOf (tokenX + "bedollars" + tokenX) + 12));}
+								if (JSON1.IndexOf(tokenX + "bedollars" + tokenX) != -1) {userMail.bedollars = readfloatToken (JSON1, JSON1.IndexOf (tokenX + "bedollars" + tokenX) + 12);}
 								if (JSON1.IndexOf(tokenX + "bescore" + tokenX) != -1) {userMail.bescore = readfloatToken (JSON1, JSON1.IndexOf (tokenX + "bescore" + tokenX) + 10);}
 								if (JSON1.IndexOf(tokenX + "messages" + tokenX) != -1) {userMail.messages =  int.Parse(""+readfloatToken (JSON1, JSON1.IndexOf (tokenX + "messages" + tokenX),11));}
 								if (JSON1.IndexOf(tokenX + "unreadMessages" + tokenX) != -1) {userMail.unreadMessages =  int.Parse(""+readfloatToken (JSON1, JSON1.IndexOf (tokenX + "unreadMessages" + tokenX),17));}
@@ -1249,20 +1254,21 @@ public class dravaVex
 		public static Leaderboard[] resizeArray(Leaderboard[] x)
 			{
 
-				Leaderboard[] LB1 = new Leaderboard[50];
+				Leaderboard[] LB1 = new Leaderboard[x.Length];
 
 				int c = 0;
-				for (c = 0; c < x.Length; c++) {
+				for (int r = 0; r < x.Length; r++) {
 						
-						if(x[c].user.nickname != null)
+						if(x[r].user.nickname != null)
 						{
 							LB1[c] = new Leaderboard ();
 							LB1[c].user = new User ();
-							LB1[c].score = x[c].score;
-							LB1[c].position = x[c].position;
-							LB1[c].user.id = x[c].user.id;
-							LB1[c].user.avLink = x[c].user.avLink;
-							LB1[c].user.nickname = x[c].user.nickname;
+							LB1[c].score = x[r].score;
+							LB1[c].position = x[r].position;
+							LB1[c].user.id = x[r].user.id;
+							LB1[c].user.avLink = x[r].user.avLink;
+							LB1[c].user.nickname = x[r].user.nickname;
+							c++;
 						}
 					}
 				
@@ -1498,13 +1504,13 @@ public class dravaVex
 		public static void createDirectory()
 		{
 				System.IO.Directory.CreateDirectory( @"/sdcard/.drarolix/" );
-				System.IO.File.Create( @"/sdcard/.drarolix/drarolix.be" );
+				System.IO.File.Create( @"/sdcard/.drarolix/drarolix.be" ).Close();
 		}
 
 		//Marketplace
 		public static void openMarket()
 		{
-				Application.OpenURL("http://www.gamerewards.example/m/marketplace.html?guid="+loginGUID+"&apikey="+appKey+"&&os_source=android&force_view=mobile");
+				Application.OpenURL("https://www.gamerewards.example/m/marketplace.html?guid="+loginGUID+"&apikey="+appKey+"&&os_source=android&force_view=mobile");
 		}
 
 		public static void readOutput(string x)

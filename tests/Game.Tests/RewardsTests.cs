@@ -34,7 +34,7 @@ public class RewardsServerFixture : IDisposable
 public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 {
 	const string Guid51 = "0123456789abcdef0123456789abcdef-device-00000000001";
-	const string User = "\"username\":\"ann\",\"name\":\"Ann Lee\",\"nickname\":\"annie\",\"country\":\"IE\",\"gender\":1,\"userimg\":\"u.png\",\"usersmallimg\":\"s.png\",\"lastupdate\":\"2026-12-01\",\"level\":3,\"bedollars\":120,\"bescore\":45.5,\"messages\":2,\"unreadMessages\":1,\"pendingFriendRequest\":4,\"isverified\":true";
+	const string User = "\"username\":\"ann\",\"name\":\"Ann Lee\",\"nickname\":\"annie\",\"country\":\"IE\",\"gender\":1,\"userimg\":\"u.png\",\"usersmallimg\":\"s.png\",\"lastupdate\":\"2026-12-01\",\"level\":3,\"bedollars\":120.5,\"bescore\":45.5,\"messages\":2,\"unreadMessages\":1,\"pendingFriendRequest\":4,\"isverified\":true";
 	readonly RewardsServerFixture m_Server;
 
 	public RewardsTests(RewardsServerFixture server)
@@ -75,6 +75,7 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 		Answer("user_byemail", "[{\"id\":\"u-7\"," + User + "}]");
 		Answer("player_login", "{\"kind\":\"player\",\"guid\":\"" + Guid51 + "\",\"user\":{" + User + "}}");
 		Run(dravaVex.loginPlayer("ann@example.com", "pw", dravaVex.logType.Null));
+		Assert.DoesNotContain("password", dravaVex.www1.url);
 
 		Assert.Equal("u-7", dravaVex.userID);
 		Assert.Equal("u-7", PlayerPrefs.GetString("PlayerID"));
@@ -158,6 +159,14 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 		dravaVex.Leaderboard[] copy = dravaVex.resizeArray(dravaVex.leaderboard);
 		Assert.Equal("bop", copy[1].user.nickname);
 		Assert.NotSame(dravaVex.leaderboard[1], copy[1]);
+
+		dravaVex.Leaderboard[] many = new dravaVex.Leaderboard[52];
+		for(int i = 0; i < many.Length; i++)
+			many[i] = new dravaVex.Leaderboard { score = i, user = new dravaVex.User { nickname = i == 3 ? null : "p" + i } };
+		copy = dravaVex.resizeArray(many);
+		Assert.Equal(51, copy.Length);
+		Assert.Equal(4.0f, copy[3].score);
+		Assert.Equal("p51", copy[50].user.nickname);
 	}
 
 	[Fact]
@@ -181,7 +190,7 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 		dravaVex.loginGUID = "login-1";
 		dravaVex.openMarket();
 		Console.SetOut(console);
-		Assert.Contains("guid=login-1&apikey=app-key", printed.ToString());
+		Assert.Contains("OpenURL: https://www.gamerewards.example/m/marketplace.html?guid=login-1&apikey=app-key", printed.ToString());
 	}
 
 	[Fact]
@@ -200,7 +209,8 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 		Answer("user_byemail", "[{\"id\":\"u-7\"," + User + "},{\"id\":\"u-8\"," + User.Replace("Ann Lee", "Bo Park").Replace("annie", "bop") + "}]");
 		Run(dravaVex.getUserByMail("ann@example.com", "pw"));
 		Assert.Contains("email=ann%40example.com", dravaVex.www1.url);
-		Assert.Equal(new object[] { "Ann Lee", "annie", "IE", 1, 3, 120.0f, 45.5f, 2, 1, 4, true }, new object[] { dravaVex.userMail.name,
+		Assert.DoesNotContain("password", dravaVex.www1.url);
+		Assert.Equal(new object[] { "Ann Lee", "annie", "IE", 1, 3, 120.5f, 45.5f, 2, 1, 4, true }, new object[] { dravaVex.userMail.name,
 			dravaVex.userMail.nickname, dravaVex.userMail.country, dravaVex.userMail.gender, dravaVex.userMail.level, dravaVex.userMail.bedollars,
 			dravaVex.userMail.bescore, dravaVex.userMail.messages, dravaVex.userMail.unreadMessages, dravaVex.userMail.pendingFriendRequest, dravaVex.userMail.isVerified });
 
@@ -208,6 +218,7 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 		Assert.Contains("deviceUDID=" + dravaVex.getUID(), dravaVex.www1.url);
 		Assert.Equal(new[] { "Ann Lee", "Bo Park" }, Array.ConvertAll(dravaVex.usersUIID, u => u.name));
 		Assert.Equal(new[] { "annie", "bop" }, Array.ConvertAll(dravaVex.usersUIID, u => u.nickname));
+		Assert.Equal(new[] { 120.5f, 120.5f }, Array.ConvertAll(dravaVex.usersUIID, u => u.bedollars));
 		Assert.True(dravaVex.usersUIID[1].isVerified);
 	}
 
@@ -285,6 +296,8 @@ public class RewardsTests : EngineTest, IClassFixture<RewardsServerFixture>
 		dravaVex.stream.error = "";
 		Run(dravaVex.loginPlayer("ann@example.com", "bad", dravaVex.logType.passUID));
 		Assert.Equal("Error Ocurrend:" + error, dravaVex.stream.error);
+		Assert.False(PlayerPrefs.HasKey("PlayerID"));
+		Assert.True(dravaVex.stream.isDone);
 
 		dravaVex.stream.error = "";
 		Run(dravaVex.vGoodConvert("u-7", "v-1"));
