@@ -228,9 +228,9 @@ public class MatchBallScript : MonoBehaviour
 			{
 				ReleaseSpawnedBall();
 			}
-			// XOR toggles the Z freeze, letting the dropped ball fall out of the playfield plane
-			// toward the camera.
-			rigidbody.constraints ^= RigidbodyConstraints.FreezePositionZ;
+			// Clearing the Z freeze lets the dropped ball fall out of the playfield plane toward the
+			// camera, however often it is dropped.
+			rigidbody.constraints &= ~RigidbodyConstraints.FreezePositionZ;
 			rigidbody.AddTorque( Random.onUnitSphere * 150.0f );
 			rigidbody.AddForce( Vector3.up * 250.0f );
 			rigidbody.AddForce( Vector3.forward * -250.0f );
@@ -289,7 +289,8 @@ public class MatchBallScript : MonoBehaviour
 			
 			foreach( GameObject connGob in connectedList )
 			{
-				if(m_MatchEffect)
+				// This ball is in the list too and already has its effect.
+				if(m_MatchEffect && connGob != gameObject)
 				{
 					Transform matchHitInst = (Transform)Instantiate(m_MatchEffect, connGob.transform.position, Quaternion.identity);
 					matchHitInst.position += Vector3.forward;

@@ -57,6 +57,7 @@ public class TouchHighlightScript : MonoBehaviour {
 			{
 				// Starts hidden; only the tilt hint shows right away.
 				m_MeshRen.enabled = false;
+				m_ShowTilt = false;
 				
 				if(showTilt && m_TiltMaterial)
 				{
