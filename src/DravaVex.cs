@@ -277,14 +277,13 @@ public class dravaVex
 				
 						stream.isDone = false;
 				
-							string x = "";
-							x = getDefaultProfile();
+							string guid = getDefaultProfile();
 
-							if(x== ""){
+							if(guid== ""){
 								www1 = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
 							}
 							else{
-								www1 = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+x+"&X-DRAROLIX-SDK-VERSION=1.0-unity");
+								www1 = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+guid+"&X-DRAROLIX-SDK-VERSION=1.0-unity");
 							}
 						yield return www1;
 							parseJSONLogin (www1.text);
@@ -310,17 +309,17 @@ public class dravaVex
 					PlayerPrefs.SetString("PlayerID",ID);
 
 
-					string defX =getDefaultProfile();
+					string defaultGuid =getDefaultProfile();
 
 					if(type == logType.Null)
 							{
 						
-								WWW wXX = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+defX+"&X-Drarolix-Header-userExt="+ID+"&X-DRAROLIX-SDK-VERSION=1.0-unity");
-								yield return wXX;
+								WWW login = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+defaultGuid+"&X-Drarolix-Header-userExt="+ID+"&X-DRAROLIX-SDK-VERSION=1.0-unity");
+								yield return login;
 								
-								loginGUID = parseCustomGUID (wXX.text);
-								parseJSONLoginComplex (wXX.text);
-								readOutput (wXX.text);
+								loginGUID = parseCustomGUID (login.text);
+								parseJSONLoginComplex (login.text);
+								readOutput (login.text);
 							}
 
 					
@@ -328,16 +327,16 @@ public class dravaVex
 						else{
 
 								string UID = getUID();
-								WWW wXX = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+defX+"&X-Drarolix-Header-userExt="+ID+"&X-Drarolix-Header-deviceUUID="+UID+"&X-DRAROLIX-SDK-VERSION=1.0-unity"+"&X-Drarolix-Header-codeID=default");
-								yield return wXX;
+								WWW login = new WWW ("https://api.gamerewards.example/api/rest/player/login/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+defaultGuid+"&X-Drarolix-Header-userExt="+ID+"&X-Drarolix-Header-deviceUUID="+UID+"&X-DRAROLIX-SDK-VERSION=1.0-unity"+"&X-Drarolix-Header-codeID=default");
+								yield return login;
 
 
 
 			
 
-								loginGUID = parseCustomGUID (wXX.text);
-								parseJSONLoginComplex (wXX.text);
-								readOutput (wXX.text);
+								loginGUID = parseCustomGUID (login.text);
+								parseJSONLoginComplex (login.text);
+								readOutput (login.text);
 						}
 
 
@@ -350,9 +349,9 @@ public class dravaVex
 			
 			stream.isDone = false;
 			
-				string x = getDefaultProfile ();
+				string guid = getDefaultProfile ();
 			
-			www1 = new WWW ("https://api.gamerewards.example/api/rest/player/logout/?X-Drarolix-Header-apikey=" + appKey+"&X-Drarolix-NoHeader=&X-Drarolix-Header-guid=" + x +"&X-DRAROLIX-SDK-VERSION=1.0-unity");
+			www1 = new WWW ("https://api.gamerewards.example/api/rest/player/logout/?X-Drarolix-Header-apikey=" + appKey+"&X-Drarolix-NoHeader=&X-Drarolix-Header-guid=" + guid +"&X-DRAROLIX-SDK-VERSION=1.0-unity");
 			yield return www1;
 			
 			stream.isDone = true;
@@ -365,10 +364,10 @@ public class dravaVex
 		
 		
 		
-		string x = getDefaultProfile ();
+		string guid = getDefaultProfile ();
 
-		if (passGIUD && x!= "") {
-						www1 = new WWW ("https://api.gamerewards.example/api/rest/marketplace/?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-guid=" + x + "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
+		if (passGIUD && guid!= "") {
+						www1 = new WWW ("https://api.gamerewards.example/api/rest/marketplace/?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-guid=" + guid + "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
 						yield return www1;
 
 
@@ -391,10 +390,10 @@ public class dravaVex
 			
 			
 			
-				string x = getDefaultProfile ();
-				if(passGUID && x!= "")
+				string guid = getDefaultProfile ();
+				if(passGUID && guid!= "")
 			{
-					www1 = new WWW ("https://api.gamerewards.example/api/rest/marketplace/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-category="+category+"&X-Drarolix-guid=" + x + "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
+					www1 = new WWW ("https://api.gamerewards.example/api/rest/marketplace/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-category="+category+"&X-Drarolix-guid=" + guid + "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
 				yield return www1;
 
 				
@@ -498,10 +497,10 @@ public class dravaVex
 
 			stream.isDone = false;
 
-			string x = getDefaultProfile ();
+			string guid = getDefaultProfile ();
 
 
-						www1 = new WWW ("https://api.gamerewards.example/api/rest/vgood/privatevgood/show?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid=" + x + "&X-DRAROLIX-SDK-VERSION=1.0-unity");
+						www1 = new WWW ("https://api.gamerewards.example/api/rest/vgood/privatevgood/show?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid=" + guid + "&X-DRAROLIX-SDK-VERSION=1.0-unity");
 						yield return www1;
 						parsebyUser (www1.text);
 
@@ -563,10 +562,10 @@ public class dravaVex
 		
 		
 		stream.isDone = false;
-			string x = getDefaultProfile ();
+			string guid = getDefaultProfile ();
 
 
-					www1 = new WWW ("https://api.gamerewards.example/api/rest/vgood/byguid/"+x+"/?X-Drarolix-Header-apikey=" + appKey+  "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
+					www1 = new WWW ("https://api.gamerewards.example/api/rest/vgood/byguid/"+guid+"/?X-Drarolix-Header-apikey=" + appKey+  "&X-Drarolix-NoHeader=&X-DRAROLIX-SDK-VERSION=1.0-unity");
 					yield return www1;
 					parsebyUser (www1.text);
 
@@ -614,12 +613,12 @@ public class dravaVex
 	public static IEnumerator submitScore (float score)
 		{
 
-					string x = getDefaultProfile ();
+					string guid = getDefaultProfile ();
 
 
 
 				
-				www1 = new WWW ("https://api.gamerewards.example/api/rest/player/submitscore/?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+ x +"&lastScore="+score +"&X-DRAROLIX-SDK-VERSION=1.0-unity");
+				www1 = new WWW ("https://api.gamerewards.example/api/rest/player/submitscore/?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+ guid +"&lastScore="+score +"&X-DRAROLIX-SDK-VERSION=1.0-unity");
 
 					yield return www1;
 
@@ -630,12 +629,12 @@ public class dravaVex
 
 	{
 		
-		string x = getDefaultProfile ();
+		string guid = getDefaultProfile ();
 		
 		
 		
 		
-		www1 = new WWW ("https://api.gamerewards.example/api/rest/player/submitscore/?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+ x +"&lastScore="+score +"&X-DRAROLIX-SDK-VERSION=1.0-unity"+"&X-Drarolix-Header-codeID="+kind);
+		www1 = new WWW ("https://api.gamerewards.example/api/rest/player/submitscore/?X-Drarolix-Header-apikey=" + appKey+ "&X-Drarolix-NoHeader=&X-Drarolix-Header-guid="+ guid +"&lastScore="+score +"&X-DRAROLIX-SDK-VERSION=1.0-unity"+"&X-Drarolix-Header-codeID="+kind);
 		
 		yield return www1;
 		
@@ -682,7 +681,7 @@ public class dravaVex
 
 		public static void parseAppAchivement(string JSON1)
 		{
-			string Xtoken1 = JSON1;
+			string rest = JSON1;
 			int totAchivement = 0;
 			while(JSON1.IndexOf(tokenX+"id") != -1)
 			{
@@ -701,26 +700,26 @@ public class dravaVex
 				appAchivement[x].app = new App();
 
 
-						if(Xtoken1.IndexOf(tokenX+"app"+tokenX) != -1)
-						{appAchivement[x].app.name =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"name")+8) ;}
+						if(rest.IndexOf(tokenX+"app"+tokenX) != -1)
+						{appAchivement[x].app.name =  readToken(rest, rest.IndexOf(tokenX+"name")+8) ;}
 
 
 
-				appAchivement[x].app.developerName =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"developerName")+17) ;
-				appAchivement[x].app.imageSmallUrl =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"imageSmallUrl")+17) ;
-				appAchivement[x].app.imageUrl =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"imageURL")+12) ;
-				appAchivement[x].bedollars =  readfloatToken(Xtoken1, Xtoken1.IndexOf(tokenX+"bedollars")+12) ;
-				appAchivement[x].id =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"id")+6) ;
-				appAchivement[x].isSecret =  readBoolToken(Xtoken1, Xtoken1.IndexOf(tokenX+"isSecret")+11) ;
+				appAchivement[x].app.developerName =  readToken(rest, rest.IndexOf(tokenX+"developerName")+17) ;
+				appAchivement[x].app.imageSmallUrl =  readToken(rest, rest.IndexOf(tokenX+"imageSmallUrl")+17) ;
+				appAchivement[x].app.imageUrl =  readToken(rest, rest.IndexOf(tokenX+"imageURL")+12) ;
+				appAchivement[x].bedollars =  readfloatToken(rest, rest.IndexOf(tokenX+"bedollars")+12) ;
+				appAchivement[x].id =  readToken(rest, rest.IndexOf(tokenX+"id")+6) ;
+				appAchivement[x].isSecret =  readBoolToken(rest, rest.IndexOf(tokenX+"isSecret")+11) ;
 
-						if(Xtoken1.IndexOf(tokenX+"app"+tokenX) != -1)
-						{Xtoken1 = Xtoken1.Substring(Xtoken1.IndexOf( "name")+1) ;}
-						appAchivement[x].name =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"name")+8) ;
+						if(rest.IndexOf(tokenX+"app"+tokenX) != -1)
+						{rest = rest.Substring(rest.IndexOf( "name")+1) ;}
+						appAchivement[x].name =  readToken(rest, rest.IndexOf(tokenX+"name")+8) ;
 
 
-				if(Xtoken1.IndexOf(tokenX+"id") != -1)
+				if(rest.IndexOf(tokenX+"id") != -1)
 				{
-					Xtoken1 = Xtoken1.Substring(Xtoken1.IndexOf(tokenX+"id")+1) ;
+					rest = rest.Substring(rest.IndexOf(tokenX+"id")+1) ;
 				}
 			}
 			
@@ -729,7 +728,7 @@ public class dravaVex
 
 		public static void parsePlayerAchivement(string JSON1)
 		{
-			string Xtoken1 = JSON1;
+			string rest = JSON1;
 			int totAchivement = 0;
 			while(JSON1.IndexOf(tokenX +"achievement" + tokenX) != -1)
 			{
@@ -744,21 +743,21 @@ public class dravaVex
 			
 			for(int x =0; x < totAchivement;x++)
 			{	
-				Xtoken1 = Xtoken1.Substring(Xtoken1.IndexOf(tokenX+"achievement"+tokenX)+1);
+				rest = rest.Substring(rest.IndexOf(tokenX+"achievement"+tokenX)+1);
 				playerAchivement[x] = new PlayerAchivement();
-				playerAchivement[x].bedollars =  readfloatToken(Xtoken1, Xtoken1.IndexOf(tokenX+"bedollars")+12) ;
-				playerAchivement[x].id =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"id")+6) ;
-				playerAchivement[x].isSecret =  readBoolToken(Xtoken1, Xtoken1.IndexOf(tokenX+"isSecret")+11) ;
-				playerAchivement[x].name =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"name")+8) ;
+				playerAchivement[x].bedollars =  readfloatToken(rest, rest.IndexOf(tokenX+"bedollars")+12) ;
+				playerAchivement[x].id =  readToken(rest, rest.IndexOf(tokenX+"id")+6) ;
+				playerAchivement[x].isSecret =  readBoolToken(rest, rest.IndexOf(tokenX+"isSecret")+11) ;
+				playerAchivement[x].name =  readToken(rest, rest.IndexOf(tokenX+"name")+8) ;
 
-				if(Xtoken1.IndexOf("precentage") != -1)
-					{playerAchivement[x].precentage =  readfloatToken(Xtoken1, Xtoken1.IndexOf(tokenX+"precentage")+13) ;}
+				if(rest.IndexOf("precentage") != -1)
+					{playerAchivement[x].precentage =  readfloatToken(rest, rest.IndexOf(tokenX+"precentage")+13) ;}
 
-				playerAchivement[x].status =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"status")+10) ;
+				playerAchivement[x].status =  readToken(rest, rest.IndexOf(tokenX+"status")+10) ;
 
 
-				if(Xtoken1.IndexOf("unlockDate") != -1)
-					{playerAchivement[x].unlockDate =  readToken(Xtoken1, Xtoken1.IndexOf(tokenX+"unlockDate")+14) ;}
+				if(rest.IndexOf("unlockDate") != -1)
+					{playerAchivement[x].unlockDate =  readToken(rest, rest.IndexOf(tokenX+"unlockDate")+14) ;}
 				
 			}
 			
@@ -791,7 +790,7 @@ public class dravaVex
 	public static void parsebyUser(string JSON1)
 	{
 
-		string tXemp = JSON1;
+		string rest = JSON1;
 		int totvGood = 0;
 
 		while (true) {
@@ -805,9 +804,8 @@ public class dravaVex
 
 		for (int x =0; x < totvGood; x++) {
 
-				vGoods [x] = new VGood ();
-				vGoods [x] = parseVGood (tXemp.Substring (tXemp.IndexOf (tokenX + "bedollars" + tokenX)));
-				tXemp = tXemp.Substring (tXemp.IndexOf ("bedollars" + tokenX) + 1);
+				vGoods [x] = parseVGood (rest.Substring (rest.IndexOf (tokenX + "bedollars" + tokenX)));
+				rest = rest.Substring (rest.IndexOf ("bedollars" + tokenX) + 1);
 			}
 
 
@@ -822,13 +820,13 @@ public class dravaVex
 
 		public static void parseJsonContest(string JSON1)
 			{
-			int X1 = 0;	string tXemp = JSON1;int X2 =0;
+			int count = 0;	string rest = JSON1;
 			while(true)
 			{
 				if(JSON1.IndexOf(tokenX + "codeID") != -1)
 				{
 					JSON1 = JSON1.Substring(JSON1.IndexOf(tokenX + "codeID")+1);
-					X1 = X1 +1;
+					count = count +1;
 
 				}
 
@@ -837,20 +835,20 @@ public class dravaVex
 				else{break;}
 
 			}
-			contests = new Contest[X1];
+			contests = new Contest[count];
 
 
 
-			for(X2 = 0 ; X2 < X1;X2++)
+			for(int i = 0 ; i < count;i++)
 			{
-				contests[X2] = new Contest();
-				contests[X2].codeID = readToken(tXemp, tXemp.IndexOf(tokenX+"codeID")+10);
-				tXemp = tXemp.Substring(tXemp.IndexOf(tokenX+"codeID")+1);
-				contests[X2].isPublic = readBoolToken (tXemp,tXemp.IndexOf(tokenX+"isPublic") + 11);
-				tXemp = tXemp.Substring(tXemp.IndexOf(tokenX+"isPublic")+1);
+				contests[i] = new Contest();
+				contests[i].codeID = readToken(rest, rest.IndexOf(tokenX+"codeID")+10);
+				rest = rest.Substring(rest.IndexOf(tokenX+"codeID")+1);
+				contests[i].isPublic = readBoolToken (rest,rest.IndexOf(tokenX+"isPublic") + 11);
+				rest = rest.Substring(rest.IndexOf(tokenX+"isPublic")+1);
 
-				contests[X2].name = readToken(tXemp,tXemp.IndexOf(tokenX+"name")+8);
-				tXemp = tXemp.Substring(tXemp.IndexOf(tokenX+"name")+1);
+				contests[i].name = readToken(rest,rest.IndexOf(tokenX+"name")+8);
+				rest = rest.Substring(rest.IndexOf(tokenX+"name")+1);
 
 
 			}
@@ -860,42 +858,42 @@ public class dravaVex
 	
 		public static void parseLeaderboard(string JSON1)
 			{
-		        int X1 = 0;
-		        string tX = JSON1;
-		        tX += tX;
+		        int count = 0;
+		        string rest = JSON1;
+		        rest += rest;
 		        while(true)
 		        {
 					if(JSON1.IndexOf(tokenX+"contest"+tokenX)!= -1)
 					{
-						X1 = X1 + 1;
+						count = count + 1;
 						JSON1 = JSON1.Substring(JSON1.IndexOf(tokenX+"contest"+tokenX)+1);
 					}
 					else{break;}
 		        }
-				highscores = new Highscores[X1];
-				for(int x=0; x < X1; x++)
+				highscores = new Highscores[count];
+				for(int x=0; x < count; x++)
 				{
-					tX = tX.Substring(tX.IndexOf(tokenX + "contest"+tokenX)+1);
+					rest = rest.Substring(rest.IndexOf(tokenX + "contest"+tokenX)+1);
 					highscores[x] = new Highscores();
-					highscores[x].codeID = readToken(tX, tX.IndexOf(tokenX + "codeID"+tokenX) + 10);
-					highscores[x].isPublic = readBoolToken(tX, tX.IndexOf(tokenX + "isPublic"+tokenX) + 11);
-					highscores[x].name = readToken(tX, tX.IndexOf(tokenX + "name"+tokenX) + 8);
-					tX = tX.Substring(tX.IndexOf(tokenX + "name"+tokenX)+1);
+					highscores[x].codeID = readToken(rest, rest.IndexOf(tokenX + "codeID"+tokenX) + 10);
+					highscores[x].isPublic = readBoolToken(rest, rest.IndexOf(tokenX + "isPublic"+tokenX) + 11);
+					highscores[x].name = readToken(rest, rest.IndexOf(tokenX + "name"+tokenX) + 8);
+					rest = rest.Substring(rest.IndexOf(tokenX + "name"+tokenX)+1);
 
 
-					int X2 = 0;
-					string tCount = tX;
+					int entryCount = 0;
+					string tCount = rest;
 					while(tCount.IndexOf(tokenX + "id"+tokenX) < tCount.IndexOf(tokenX + "contest"+tokenX))
 					{
-						X2++;
+						entryCount++;
 						tCount = tCount.Substring(tCount.IndexOf(tokenX + "id"+tokenX)+1);
 					}
 
 
-					string tEntry = tX;
-					highscores[x].leaderboard = new Leaderboard[X2];
+					string tEntry = rest;
+					highscores[x].leaderboard = new Leaderboard[entryCount];
 			
-					for(int v = 0 ; v < X2 ; v++)
+					for(int v = 0 ; v < entryCount ; v++)
 						{	
 									highscores[x].leaderboard[v] = new Leaderboard();
 									highscores[x].leaderboard[v].user = new User();
@@ -918,10 +916,10 @@ public class dravaVex
 
 		public static string parseCustomGUID(string x)
 			{
-			int o = x.IndexOf ("guid");
+			int guidAt = x.IndexOf ("guid");
 			string guid = "";
-			if (o != -1) {
-					guid = x.Substring(o+7,51);
+			if (guidAt != -1) {
+					guid = x.Substring(guidAt+7,51);
 			} 
 
 
@@ -931,48 +929,48 @@ public class dravaVex
 
 		public static void parseJSON(string JSON1){
 			bool isOK = false;
-			string s = "";
+			string key = "";
 			int i ;
-			int ix = 0;
+			int entry = 0;
 			
-			char[] ch1 = JSON1.ToCharArray();
+			char[] chars = JSON1.ToCharArray();
 			
-			if (ch1 != null) {
+			if (chars != null) {
 				Leaderboard leaderTemp = new Leaderboard ();
 				leaderTemp.user = new User();
 				
-				string x = JSON1;
-				int u = 0;
-				while(x.IndexOf(tokenX+"id"+tokenX) != -1)
+				string rest = JSON1;
+				int entryCount = 0;
+				while(rest.IndexOf(tokenX+"id"+tokenX) != -1)
 				{
-					u++;
-					x = x.Substring(x.IndexOf(tokenX+"id"+tokenX)+1);
+					entryCount++;
+					rest = rest.Substring(rest.IndexOf(tokenX+"id"+tokenX)+1);
 				}
 				
-				leaderboard = new Leaderboard[u];
+				leaderboard = new Leaderboard[entryCount];
 
-				for(int zw = 0 ; zw < u ; zw ++)
+				for(int n = 0 ; n < entryCount ; n ++)
 				{
-					leaderboard[zw] = new Leaderboard();
-					leaderboard[zw].user = new User();
+					leaderboard[n] = new Leaderboard();
+					leaderboard[n].user = new User();
 				}
 				
 				i = JSON1.IndexOf ("leaderboard");
 				if (i != -1) {
 					while(true)
 					{
-						if(ch1[i] == '{')
+						if(chars[i] == '{')
 						{
 							break;
 						}
 						
 						i++;
 					}
-					while (!(ch1[i] == ']')) {
-						if (ch1 [i] == '"') {
+					while (!(chars[i] == ']')) {
+						if (chars [i] == '"') {
 							i++;
-							while (ch1 [i] != '"') {
-								s = s + ch1 [i];
+							while (chars [i] != '"') {
+								key = key + chars [i];
 								i++;
 							}
 						}
@@ -980,89 +978,89 @@ public class dravaVex
 						{
 							i++;
 						}
-						if (ch1 [i] == ',') {
+						if (chars [i] == ',') {
 							
-							if (ch1 [i - 1] == '}') {
+							if (chars [i - 1] == '}') {
 								
 								
-								leaderboard[ix] = new Leaderboard();
-								leaderboard[ix].user = new User();
-								leaderboard[ix].score = leaderTemp.score;
-								leaderboard[ix].position = leaderTemp.position;
-								leaderboard[ix].user.id = leaderTemp.user.id;
-								leaderboard[ix].user.avLink = leaderTemp.user.avLink;
-								leaderboard[ix].user.nickname = leaderTemp.user.nickname;
+								leaderboard[entry] = new Leaderboard();
+								leaderboard[entry].user = new User();
+								leaderboard[entry].score = leaderTemp.score;
+								leaderboard[entry].position = leaderTemp.position;
+								leaderboard[entry].user.id = leaderTemp.user.id;
+								leaderboard[entry].user.avLink = leaderTemp.user.avLink;
+								leaderboard[entry].user.nickname = leaderTemp.user.nickname;
 								
 								isOK = true;
 								
-								ix++;
+								entry++;
 							}
 							
 						}
-						if(s.Length > 0)
+						if(key.Length > 0)
 						{
 							
-							if (tokenExists(s))
+							if (tokenExists(key))
 							{
-								string st = "";
-								while (ch1 [i] != ':') {
+								string value = "";
+								while (chars [i] != ':') {
 									i++;
 								}
 								i++;
-								if (ch1 [i] == '"') {
+								if (chars [i] == '"') {
 									i++;
 								}
-								if ((s != "pos")&&(s != "score")){
-									while (ch1 [i] != '"') {
-										st = st + ch1 [i];
+								if ((key != "pos")&&(key != "score")){
+									while (chars [i] != '"') {
+										value = value + chars [i];
 										i++;
 									}
 								}
 								else
 								{
-									while (ch1 [i] != '}' &&  ch1 [i] != ','  )
+									while (chars [i] != '}' &&  chars [i] != ','  )
 									{
-										st = st + ch1 [i];
+										value = value + chars [i];
 										i++;
 									}
 								}
-								switch (s) {
+								switch (key) {
 								case "id":
-									leaderTemp.user.id = st;
-									s = "";
+									leaderTemp.user.id = value;
+									key = "";
 									break;
 								case "nickname":
-									leaderTemp.user.nickname = st;
-									s = "";
+									leaderTemp.user.nickname = value;
+									key = "";
 									break;
 								case "usersmallimg":
-									leaderTemp.user.avLink = st;
-									s = "";
+									leaderTemp.user.avLink = value;
+									key = "";
 									break;
 								case "pos":
-									leaderTemp.position = int.Parse (st);
-									s = "";
+									leaderTemp.position = int.Parse (value);
+									key = "";
 									break;
 								case "score":
 									
 									{
-										leaderTemp.score = float.Parse (st);
+										leaderTemp.score = float.Parse (value);
 										
-										s = "";
+										key = "";
 										break;
 									}
 								}
-							} else {s = "";}
+							} else {key = "";}
 						}
 					}
 					
-					leaderboard[ix] = new Leaderboard();
-					leaderboard[ix].user = new User();
-					leaderboard[ix].score = leaderTemp.score;
-					leaderboard[ix].position = leaderTemp.position;
-					leaderboard[ix].user.id = leaderTemp.user.id;
-					leaderboard[ix].user.avLink = leaderTemp.user.avLink;
-					leaderboard[ix].user.nickname = leaderTemp.user.nickname;
+					leaderboard[entry] = new Leaderboard();
+					leaderboard[entry].user = new User();
+					leaderboard[entry].score = leaderTemp.score;
+					leaderboard[entry].position = leaderTemp.position;
+					leaderboard[entry].user.id = leaderTemp.user.id;
+					leaderboard[entry].user.avLink = leaderTemp.user.avLink;
+					leaderboard[entry].user.nickname = leaderTemp.user.nickname;
 				} else {stream.error = "Wrong Formated JSON:" + JSON1;}
 			}
 			
@@ -1087,7 +1085,7 @@ public class dravaVex
 						if (JSON1.IndexOf("usersmallimg") != -1) {logedUser.usersmallimg = readToken (JSON1, JSON1.IndexOf ("usersmallimg") + 15);}
 						if (JSON1.IndexOf("lastupdate") != -1) {logedUser.lastUpdate = readToken (JSON1, JSON1.IndexOf ("lastupdate") + 13);}
 						if (JSON1.IndexOf("level") != -1) {logedUser.level = int.Parse ("" + readfloatToken (JSON1, JSON1.IndexOf ("level") + 7));}
-						if (JSON1.IndexOf("bedollars") != -1) {logedUser.bedollars = float.Parse ("" + readfloatToken (JSON1, JSON1.IndexOf ("bedollars") + 11));}
+						if (JSON1.IndexOf("bedollars") != -1) {logedUser.bedollars = readfloatToken (JSON1, JSON1.IndexOf ("bedollars") + 11);}
 						if (JSON1.IndexOf("bescore") != -1) {logedUser.bescore = readfloatToken (JSON1, JSON1.IndexOf ("bescore") + 9);}
 						Debug.Log(1);
 						if (JSON1.IndexOf ("messages") != -1) {stream.isDone = true;}
@@ -1254,29 +1252,29 @@ public class dravaVex
 		public static Leaderboard[] resizeArray(Leaderboard[] x)
 			{
 
-				Leaderboard[] LB1 = new Leaderboard[x.Length];
+				Leaderboard[] kept = new Leaderboard[x.Length];
 
-				int c = 0;
+				int count = 0;
 				for (int r = 0; r < x.Length; r++) {
 						
 						if(x[r].user.nickname != null)
 						{
-							LB1[c] = new Leaderboard ();
-							LB1[c].user = new User ();
-							LB1[c].score = x[r].score;
-							LB1[c].position = x[r].position;
-							LB1[c].user.id = x[r].user.id;
-							LB1[c].user.avLink = x[r].user.avLink;
-							LB1[c].user.nickname = x[r].user.nickname;
-							c++;
+							kept[count] = new Leaderboard ();
+							kept[count].user = new User ();
+							kept[count].score = x[r].score;
+							kept[count].position = x[r].position;
+							kept[count].user.id = x[r].user.id;
+							kept[count].user.avLink = x[r].user.avLink;
+							kept[count].user.nickname = x[r].user.nickname;
+							count++;
 						}
 					}
 				
-				x = new Leaderboard[c];
+				x = new Leaderboard[count];
 				
-				for(int i =0; i < c; i++)
+				for(int i =0; i < count; i++)
 				{
-					x[i] = LB1[i];
+					x[i] = kept[i];
 				}
 				
 				return x;
@@ -1286,14 +1284,14 @@ public class dravaVex
 		public static string readToken(string token, int startPos)
 			{
 					if (startPos != -1) {
-							string s1 = "";
+							string value = "";
 							for(int i = startPos; i < token.Length;i++)
 							{
 									if(token[i] == '"')
 									{
-											return s1;
+											return value;
 									}
-							s1 = s1 + token[i];
+							value = value + token[i];
 
 					}
 							return "";
@@ -1307,14 +1305,14 @@ public class dravaVex
 		public static float readfloatToken(string token, int startPos)
 			{
 					if (startPos != -1) {
-							string s1 = "";
+							string value = "";
 							for(int i = startPos; i < token.Length;i++)
 								{
                                     if(token[i] == '}' ||  token[i] == ',' )
 										{
-											return float.Parse(s1);
+											return float.Parse(value);
 										}
-										s1 = s1 + token[i];
+										value = value + token[i];
 									
 								}
 							return 0;
@@ -1327,14 +1325,14 @@ public class dravaVex
 			{
 					if (startPos != -1) {
 										startPos += offSet;
-										string s1 = "";
+										string value = "";
 											for(int i = startPos; i < token.Length;i++)
 												{
                                                     if(token[i] == '}' ||  token[i] == ',' )
 														{
-																		return float.Parse(s1);
+																		return float.Parse(value);
 														}
-															s1 = s1 + token[i];
+															value = value + token[i];
 
 											}
 
@@ -1353,20 +1351,20 @@ public class dravaVex
 			{
 			
 					if (startPos != -1) {
-											string s1 = "";
+											string value = "";
 											for(int i = startPos; i < token.Length;i++)
 												{
 													if(token[i]== ',' || token[i] == '}')
 							{
 								
-									if (s1 == "true")
+									if (value == "true")
 									{
 											return true;
 									}
 									
 									else return false;
 							}
-						s1 = s1 + token[i];
+						value = value + token[i];
 						
 					}
 											return false;
@@ -1424,7 +1422,7 @@ public class dravaVex
 				
 		public static string getUID()
 		{	
-				string x = "";
+				string uid = "";
 				if (Application.platform == RuntimePlatform.IPhonePlayer) {
 					if(PlayerPrefs.HasKey("Unity-DravaVex-UIDD") == false)
 							{
@@ -1432,32 +1430,30 @@ public class dravaVex
 							}
 						return PlayerPrefs.GetString("Unity-DravaVex-UIDD");
 				} else if (Application.platform == RuntimePlatform.Android) {
-
-						x = "";
 					
 						if( System.IO.File.Exists( "/sdcard/.drarolix/drarolixdeviceid.be" ) )
 						{
-							StreamReader std = new StreamReader(@"/sdcard/.drarolix/drarolixdeviceid.be");
+							StreamReader reader = new StreamReader(@"/sdcard/.drarolix/drarolixdeviceid.be");
 							
-							x = std.ReadLine();
+							uid = reader.ReadLine();
 							
-							x = x.Substring(x.IndexOf("(")+1);
+							uid = uid.Substring(uid.IndexOf("(")+1);
 							
-							std.Close();
+							reader.Close();
 						}
 						else
 						{
-							x = Md5Sum(UnityEngine.Random.Range(10,100000) + ":" + Time.time);
-							x = x + ":" + (((Time.time) + UnityEngine.Random.Range(10000,36000)) + "" + 69) ;
+							uid = Md5Sum(UnityEngine.Random.Range(10,100000) + ":" + Time.time);
+							uid = uid + ":" + (((Time.time) + UnityEngine.Random.Range(10000,36000)) + "" + 69) ;
 						
 							System.IO.Directory.CreateDirectory( @"/sdcard/.drarolix/" );
 
-							Byte[] bits = System.Text.Encoding.ASCII.GetBytes(x);
+							Byte[] bits = System.Text.Encoding.ASCII.GetBytes(uid);
 							WriteAll(bits);
 				
 						}
-					x = x + "android";
-					return x;
+					uid = uid + "android";
+					return uid;
 		
 				} else {
 						if(PlayerPrefs.HasKey("Unity-DravaVex-UIDD") == false)
@@ -1515,15 +1511,15 @@ public class dravaVex
 
 		public static void readOutput(string x)
 		{
-				int n =x.IndexOf(tokenX +"kind"+tokenX);
+				int kindAt =x.IndexOf(tokenX +"kind"+tokenX);
 
 
-				if(n !=-1)
+				if(kindAt !=-1)
 				{
-						string y =readToken(x,n+8);
+						string kind =readToken(x,kindAt+8);
 
 
-						if(y == "error")
+						if(kind == "error")
 						{
 									stream.error = "Error Ocurrend:" + x;
 						}
