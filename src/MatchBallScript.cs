@@ -302,18 +302,18 @@ public class MatchBallScript : MonoBehaviour
 			Messenger<GameObject>.Broadcast("matched", gameObject);
 
 			GameObject[] otherBalls = GameObject.FindGameObjectsWithTag(transform.tag);
-			// Despite the name, true means some same-tag ball still on the field cannot match yet;
-			// only when none exists are all remaining ones dropped.
-			bool bAllMatching = false;
+			// True when some same-tag ball still on the field cannot match yet; only when none exists
+			// are all remaining ones dropped.
+			bool bSomeCannotMatch = false;
 			foreach( GameObject otherBall in otherBalls )
 			{
 				if(!otherBall.collider.isTrigger && !otherBall.GetComponent<MatchBallScript>().CanCollisionMatch())
 				{
-					bAllMatching = true;
+					bSomeCannotMatch = true;
 					break;
 				}
 			}
-			if(!bAllMatching)
+			if(!bSomeCannotMatch)
 			{
 				foreach( GameObject otherBall in otherBalls )
 				{
@@ -386,7 +386,7 @@ public class MatchBallScript : MonoBehaviour
 			{	
 				pointsInst = ((Transform)Instantiate(m_PointsPrefab));
 				Messenger.Broadcast("textcreate");
-				Vector2 worldScreenPos = (Vector2)Camera.main.WorldToScreenPoint( collisionInfo.transform.position );
+				Vector2 worldScreenPos = Camera.main.WorldToScreenPoint( collisionInfo.transform.position );
 				// Screen position is turned into 0..1 viewport units for the GUIText.
 				pointsInst.transform.position = new Vector3(worldScreenPos.x/Screen.width, worldScreenPos.y/Screen.height, 25);
 		
