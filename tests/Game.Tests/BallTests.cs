@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G4 and G5: the launcher's held ball, its launch, its matches and its scenery hits
+// The launcher's held ball, its launch, its matches and its scenery hits
 public class BallTests : EngineTest
 {
 	ScoreScript m_Score;

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G12: buying bones in the bone store, through the confirm scene and the billing plug-in
+// Buying bones in the bone store, through the confirm scene and the billing plug-in
 public class BillingTests : EngineTest
 {
 	// one test: the manager's billing handlers stay registered for the life of the process

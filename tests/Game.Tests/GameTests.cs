@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G1, G2, G6, G7, G8 and G10: the jobs already whole in the first commit's scripts
+// Game start and settings, pause, scenery, scene loading, music and HD fonts
 public class GameTests : EngineTest
 {
 	static GameManagerScript PlaceLevel()

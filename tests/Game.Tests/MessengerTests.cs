@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// Messenger and EncryptedPlayerPrefs, which every job rests on
+// Messenger and EncryptedPlayerPrefs, which every script rests on
 public class MessengerTests : EngineTest
 {
 	[Fact]

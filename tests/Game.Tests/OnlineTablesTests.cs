@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G13: the online-tables button and the stage's combined high score sent to its table (Android)
+// The online-tables button and the stage's combined high score sent to its table (Android)
 public class OnlineTablesTests : EngineTest
 {
 	static Transform OnlineTablesPrefab()

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// R1-R12: dravaVex's calls, run as a caller runs the coroutine, against the rewards service stand-in
+// dravaVex's calls, run as a caller runs the coroutine, against the rewards service stand-in
 // started on a free loopback port with answers the test writes
 public class RewardsServerFixture : IDisposable
 {

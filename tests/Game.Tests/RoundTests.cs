@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G3: a level with GameManagerScript (its HUD holding TimerScript and ScoreScript) and RoundTrackingPrefab
+// A round: a level with GameManagerScript (its HUD holding TimerScript and ScoreScript) and RoundTrackingPrefab
 public class RoundTests : EngineTest
 {
 	Component m_Peg;

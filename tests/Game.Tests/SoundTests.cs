@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G9: the sound messages of a ball, a peg light and a button, played while the sounds option is on
+// The sound messages of a ball, a peg light and a button, played while the sounds option is on
 public class SoundTests : EngineTest
 {
 	[Fact]

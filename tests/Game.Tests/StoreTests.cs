@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static UnityEngine.Host;
 
-// G11: the store item the player chose, shown on the player's ball
+// The store item the player chose, shown on the player's ball
 public class StoreTests : EngineTest
 {
 	Material m_Gold = new Material();
