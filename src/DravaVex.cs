@@ -602,9 +602,9 @@ public class dravaVex
 		
 		
 		
-		WWW c = new WWW ("https://api.gamerewards.example/api/rest/vgood/convert/" + vGoodID +"/"+ userID);
-		yield return c;
-		readOutput (c.text);
+		WWW convert = new WWW ("https://api.gamerewards.example/api/rest/vgood/convert/" + vGoodID +"/"+ userID);
+		yield return convert;
+		readOutput (convert.text);
 		
 		
 		
