@@ -299,9 +299,7 @@ public class dravaVex
 		
 					stream.isDone = false;
 					
-					WWWForm form = new WWWForm();
-					form.AddField("X-Drarolix-Header-password",password);
-					www1 = new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-DRAROLIX-SDK-VERSION=1.0-unity", form.data, form.headers);
+					www1 = requestUserByMail(user, password);
 					yield return www1;
 					if (www1.text.IndexOf (tokenX + "id" + tokenX) == -1) {stream.error = "Failed To Connect at Server"; readOutput (www1.text); stream.isDone = true; yield break;}
 					string ID = readToken (www1.text, www1.text.IndexOf ("id") + 5);
@@ -444,14 +442,20 @@ public class dravaVex
 
 							stream.isDone = false;
 
-								WWWForm form = new WWWForm();
-								form.AddField("X-Drarolix-Header-password",password);
-								www1 = new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-DRAROLIX-SDK-VERSION=1.0-unity", form.data, form.headers);
+								www1 = requestUserByMail(user, password);
 								yield return www1;
 			
 								jsonGetUserX(www1.text);
 						
 				}
+
+			// the user by email, with the password in the POST body rather than the URL
+			static WWW requestUserByMail(string user, string password)
+			{
+				WWWForm form = new WWWForm();
+				form.AddField("X-Drarolix-Header-password",password);
+				return new WWW ("https://api.gamerewards.example/api/rest/user/byemail/?X-Drarolix-Header-apikey=" + appKey + "&X-Drarolix-NoHeader=&X-Drarolix-Header-email="+WWW.EscapeURL(user)+"&X-DRAROLIX-SDK-VERSION=1.0-unity", form.data, form.headers);
+			}
 
 
 
